@@ -1,0 +1,21 @@
+using System;
+using System.Windows.Forms;
+
+namespace PageflexPluginInstaller
+{
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            // Visual styles must be enabled before any form is created for controls to pick them
+            // up.
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new Form1());
+        }
+    }
+}
