@@ -79,6 +79,24 @@ namespace Tests
         }
 
         [Fact]
+        public void InstallReportsFailedRegistration()
+        {
+            // A config that lists no files: RegAsm finds no dll to register
+            string config = Path.Combine(Application.StartupPath, "PluginConfig.xml");
+            File.Move(config, config + ".full");
+            try
+            {
+                File.WriteAllText(config, "<Plugin><PluginName>QRCodeGenerator</PluginName><registerName>QRCodeGenerator</registerName></Plugin>");
+                Assert.Contains("ERROR: failed registering assembly QRCodeGenerator.", Install(folder));
+            }
+            finally
+            {
+                File.Delete(config);
+                File.Move(config + ".full", config);
+            }
+        }
+
+        [Fact]
         public void InstallRefusesMissingPathsAndExistingPlugin()
         {
             Assert.EndsWith("ERROR: You must supply an install path.", Install(""));

@@ -76,6 +76,7 @@ namespace PageflexPluginInstaller
                 RegistryKey sKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node");
                 if (sKey != null)
                 {
+                    sKey.Close();
                     return true;
                 }
                 else
@@ -129,7 +130,15 @@ namespace PageflexPluginInstaller
             // A null resolver keeps the loader from fetching external DTDs or entities referenced
             // by the config file.
             srcDoc.XmlResolver = null;
-            srcDoc.Load(fileStream);
+            try
+            {
+                srcDoc.Load(fileStream);
+            }
+            finally
+            {
+                // The document is read whole, so the stream is not needed past this point.
+                fileStream.Close();
+            }
 
             // Only the first matching element is read; later PluginName or registerName elements
             // are ignored.
@@ -172,7 +181,7 @@ namespace PageflexPluginInstaller
                 string src = System.IO.Path.Combine(Application.StartupPath, file);
                 string dest = System.IO.Path.Combine(destpath, file);
                 // Unlike the directory loop, a failing file copy is not caught and leaves the
-                // stream open and the folder partly filled.
+                // folder partly filled.
                 System.IO.File.Copy(src, dest);                
             }
 
@@ -206,8 +215,6 @@ namespace PageflexPluginInstaller
 
             }
        
-            // The config stream is held open until all copying is done because early returns above
-            // close it themselves.
             fileStream.Close();
             //Register the dll
 
@@ -276,11 +283,11 @@ namespace PageflexPluginInstaller
                 // order in mind, since it is redirected and nothing else drains it.
                 process.WaitForExit();
                 response = process.StandardOutput.ReadToEnd();
+                // RegAsm exits with 0 only when the assembly was registered.
+                int exitCode = process.ExitCode;
                 process.Close();
                 
-                // True means only that RegAsm started and exited; its exit code is not checked, so
-                // a failed registration still reports success.
-                return true;
+                return exitCode == 0;
             }
             catch (Exception myE)
             {
@@ -310,6 +317,7 @@ namespace PageflexPluginInstaller
             RegistryKey regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(baseRegPath);
             if (regKey != null)
             {
+                regKey.Close();
                 return true;
             }else
             { 
@@ -341,6 +349,7 @@ namespace PageflexPluginInstaller
             try
             {
                 regKey.SetValue(keyName, path);
+                regKey.Close();
              }
             catch (Exception )
             {
