@@ -80,6 +80,27 @@ namespace Tests
         }
 
         [Fact]
+        public void EvaluateReportsFailedCmykConversion()
+        {
+            // convert fails without its output profile
+            string profile = Path.Combine(((PFPlugin)plugin).AssemblyDirectory, "USWebCoatedSWOP.icc");
+            File.Move(profile, profile + ".away");
+            try
+            {
+                Evaluate(Saved("Name", "JPEG", "yes"), E_FAIL);
+            }
+            finally
+            {
+                File.Move(profile + ".away", profile);
+            }
+
+            int number = 0;
+            string text = "";
+            plugin.GetLastError(ref number, ref text);
+            Assert.Equal("CMYK conversion failed", text);
+        }
+
+        [Fact]
         public void TitleIsPluginName()
         {
             string title = "";
@@ -112,10 +133,11 @@ namespace Tests
             return message == null ? saved : message + "|" + saved;
         }
 
-        [Fact]
-        public void EditRestoresSavedStringAndOkHandsItBack()
+        [Theory]
+        [InlineData("Name:-:JPEG:-:600:-:0.2:-::-:0, 0, 150:-:Yellow:-:/tmp/codes/:-::-::-:Numeric:-:no")]
+        [InlineData("Name:-:JPEG:-:300:-:0.1:-::-:Blurple:-:White:-:/tmp/codes/:-::-::-:Byte:-:no")]
+        public void EditRestoresSavedStringAndOkHandsItBack(string saved)
         {
-            string saved = "Name:-:JPEG:-:600:-:0.2:-::-:0, 0, 150:-:Yellow:-:/tmp/codes/:-::-::-:Numeric:-:no";
             object[] listed = null;
 
             string edited = Edit(saved, dialog =>
@@ -128,10 +150,12 @@ namespace Tests
             Assert.Equal(saved, edited);
         }
 
-        [Fact]
-        public void EditNewVariableGivesStringThatEvaluates()
+        [Theory]
+        [InlineData("")]
+        [InlineData("[]")]
+        public void EditNewVariableGivesStringThatEvaluates(string saved)
         {
-            string edited = Edit("", dialog =>
+            string edited = Edit(saved, dialog =>
             {
                 Ui.Find<ComboBox>(dialog, "comboProjectVariables").Text = "Address";
                 Ui.Find<TextBox>(dialog, "OutputSize").Text = "0.1";
@@ -140,6 +164,27 @@ namespace Tests
 
             Assert.Equal("Address:-:JPEG:-:300:-:0.1:-::-:Black:-:White:-:<projectfolder>\\images\\QRCodes\\:-::-::-:Byte:-:yes", edited);
             Assert.True(File.Exists(Evaluate(edited, S_OK)));
+        }
+
+        [Fact]
+        public void EditBrowseGivesChosenFolderToSaveInto()
+        {
+            string saved = Saved("Name", "JPEG", "no");
+            Ui.Answer(form =>
+            {
+                if (form is EditVariableDialog)
+                {
+                    Ui.Find<Button>(form, "btn_folderBrowser").PerformClick();
+                    Ui.Find<Button>(form, "ok").PerformClick();
+                    return;
+                }
+                TreeView tree = form.Controls.OfType<TreeView>().First();
+                // The picker's tree starts at My Computer, which holds the home folder as Personal.
+                tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().First(node => node.Text == "Personal");
+                ((Button)form.AcceptButton).PerformClick();
+            }, () => plugin.EditVariable(vars, "QR", 0, true, ref saved));
+
+            Assert.Contains(":-:" + Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/:-:", saved);
         }
 
         [Fact]

@@ -460,18 +460,17 @@ namespace QRCodeGenerator
 
             string containMarker = ":-:";
             // The default holds only three slots, so the saved branch below reads indexes 3 to 9
-            // only from a tokenized string; a previousSavedString of "[]" with no marker would
-            // leave fewer tokens than that.
+            // only from a tokenized string; an empty string or the empty list marker "[]" is not
+            // tokenized and keeps the default.
             string[] savedStringValue = {"", "", ""};
 
       		// let's we tokenize the stored data
-			if (previousSavedString.Length > 0)
+			if (previousSavedString.Length > 0 && previousSavedString != "[]")
 			{
                 savedStringValue = Utils.tokenizeString(containMarker, previousSavedString);
                 hasSavedData = true;
 			}
-            // An empty string stays unsaved; any other value, "[]" included, is treated as saved
-            // data by the check above.
+            // An empty string and "[]" stay unsaved; any other value is treated as saved data.
             if (previousSavedString != "[]" && previousSavedString != string.Empty)
             {
                 hasSavedData = true;
@@ -540,13 +539,22 @@ namespace QRCodeGenerator
                 }
                 // The colour text is either a known colour name or "R, G, B" as written by the
                 // pickers; both parse here, and ForeColor matches BackColor so the text box shows
-                // only a swatch.
+                // only a swatch. A typed name that does not parse keeps the designer's swatch
+                // until a colour is picked.
                 ColorConverter cc = new System.Drawing.ColorConverter();
                 // Set control's background color
-                ForegroundColor.BackColor = (Color)cc.ConvertFromInvariantString(ForegroundColor.Text);
-                ForegroundColor.ForeColor = (Color)cc.ConvertFromInvariantString(ForegroundColor.Text);
-                BackgroundColor.BackColor = (Color)cc.ConvertFromInvariantString(BackgroundColor.Text);
-                BackgroundColor.ForeColor = (Color)cc.ConvertFromInvariantString(BackgroundColor.Text);
+                try
+                {
+                    ForegroundColor.BackColor = (Color)cc.ConvertFromInvariantString(ForegroundColor.Text);
+                    ForegroundColor.ForeColor = (Color)cc.ConvertFromInvariantString(ForegroundColor.Text);
+                }
+                catch (Exception) { }
+                try
+                {
+                    BackgroundColor.BackColor = (Color)cc.ConvertFromInvariantString(BackgroundColor.Text);
+                    BackgroundColor.ForeColor = (Color)cc.ConvertFromInvariantString(BackgroundColor.Text);
+                }
+                catch (Exception) { }
             }
             else
             {
@@ -673,6 +681,7 @@ namespace QRCodeGenerator
                 }
                 ForegroundColor.Text = colour_a;
             }
+            MyDialog.Dispose();
         }
 
         private void btn_pick_backgroundColor_Click_1(object sender, EventArgs e)
@@ -738,6 +747,7 @@ namespace QRCodeGenerator
                 }
                 BackgroundColor.Text = colour_a;
             }
+            MyDialog.Dispose();
         }
 
         private void btn_folderBrowser_Click(object sender, EventArgs e)
@@ -747,7 +757,9 @@ namespace QRCodeGenerator
             folderBrowserDialog1.RootFolder = Environment.SpecialFolder.MyComputer;
             if (folderBrowserDialog1.ShowDialog() == DialogResult.OK)
             {
-                SavingPath.Text = folderBrowserDialog1.SelectedPath.ToString();
+                // EvaluateVariable puts the file name straight after this text, so it ends with a
+                // separator.
+                SavingPath.Text = folderBrowserDialog1.SelectedPath.TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
             }
         }
 

@@ -8,7 +8,7 @@ namespace QRCodeGenerator
     {
         /// <summary>
         /// Returns true once the file at filePath has been replaced by the CMYK result, and false
-        /// if any step throws.
+        /// if convert fails or any step throws.
         /// </summary>
         public bool convertCMYK(string filePath, string imPath)
         {
@@ -38,11 +38,16 @@ namespace QRCodeGenerator
                 // Output is read only after exit, so a process writing a lot to standard output
                 // could block before finishing.
                 string output = processIM.StandardOutput.ReadToEnd();
+                int exitCode = processIM.ExitCode;
                 processIM.Close();
-                // The original is deleted before the move; if the move fails, the method returns
-                // false with the original already gone.
-                File.Delete(filePath);
-                File.Move(tempFile, filePath);
+                if (exitCode != 0)
+                {
+                    File.Delete(tempFile);
+                    return false;
+                }
+                // The result is copied over the original, so a failed copy leaves the original.
+                File.Copy(tempFile, filePath, true);
+                File.Delete(tempFile);
                 return true;
             } catch (Exception) {
                 return false;

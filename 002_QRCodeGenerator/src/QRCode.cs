@@ -326,13 +326,14 @@ namespace QRCodeGenerator
     {
         public QR(string VariableToLookAt, string OutputFomat, string Resolution, string OutputSize, string Outputsuffix, string ForegroundColor, string BackgroundColor, string SavePath, string transactionID, string currentDocument, string strEncoding)
         {
+            QRCodeBarcode Bc = null;
             try
             {
                 // This sets the thread culture to en-US so that int.Parse, double.Parse and
                 // CMvalue.ToString all use "." as the decimal point. It changes the culture of the
                 // calling thread too.
                 System.Threading.Thread.CurrentThread.CurrentCulture = CultureInfo.GetCultureInfo("en-US");
-                QRCodeBarcode Bc = new QRCodeBarcode();
+                Bc = new QRCodeBarcode();
                 ColorConverter oColorConvert = new ColorConverter();
 
                 Bc.ForeColor = Color.Black;
@@ -389,6 +390,8 @@ namespace QRCodeGenerator
             }
             catch (Exception e)
             {
+                if (Bc != null)
+                    Bc.Dispose();
                 // This writes the real reason to the Windows event log under source "QRCodePlugin"
                 // with event ID 9996. Callers only see the generic message thrown next.
                 System.Diagnostics.EventLog.WriteEntry("QRCodePlugin", e.Message.ToString() , System.Diagnostics.EventLogEntryType.Error, 9996);
