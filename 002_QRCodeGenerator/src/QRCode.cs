@@ -107,7 +107,7 @@ namespace QRCodeGenerator
             IPFVars cpfVars = (IPFVars)pdspVars;
 
             // This expects at least 12 ":-:"-separated fields in the fixed order read below. Fewer
-            // fields make tokenizeString throw before any image is made.
+            // fields throw before any image is made.
             string[] strTokens = Utils.tokenizeString(":-:", pluginPrivateData);
 
             // Set each of these to the appropriate variables
@@ -119,17 +119,16 @@ namespace QRCodeGenerator
             string ForegroundColor = strTokens[5];
             string BackgroundColor = strTokens[6];
             string SavePath = strTokens[7];
-            string ApplyTilde = strTokens[8];
-            string currentDate = strTokens[9];
+            string ForegroundCustomColors = strTokens[8];
+            string BackgroundCustomColors = strTokens[9];
             string strEncoding = strTokens[10];
-            string runID = strTokens[11];
+            string CMYKFlag = strTokens[11];
             string jobName = cpfVars.LookUpValue("_sys_JobName");
             string strProductionLevel = cpfVars.LookUpValue("_sys_ProductionLevel");
             string transactionID = cpfVars.LookUpValue("_sys_TransactionID");
 
             //create a new guid 
-            Guid guidTrans = Guid.NewGuid();
-            string guidID = guidTrans.ToString();
+            string guidID = Guid.NewGuid().ToString();
 
 
             // Generate file name including the variable name to keep the images unique when all are in one folder
@@ -164,7 +163,7 @@ namespace QRCodeGenerator
             }
 
             // Create the QR code image
-            QR ba = new QR(VariabletoTest, OutputFomat, Resolution, OutputSize, Outputsuffix, ForegroundColor, BackgroundColor, strSavePath, transactionID, transactionID, strEncoding);
+            new QR(VariabletoTest, OutputFomat, Resolution, OutputSize, Outputsuffix, ForegroundColor, BackgroundColor, strSavePath, transactionID, transactionID, strEncoding);
 
             // Return the file name with the extension of the output format
             String Type = "";
@@ -186,7 +185,7 @@ namespace QRCodeGenerator
             }
 
             //check to see if CMYK conversion is required
-            if (runID == "yes")
+            if (CMYKFlag == "yes")
             {
                 IMUtils IMTools = new IMUtils();
                 string codeBase = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
@@ -301,9 +300,9 @@ namespace QRCodeGenerator
             pos = origString.IndexOf(splitter);
             alTokens.Add(origString.Substring(0, pos));
 
-            // The first eleven tokens are taken unconditionally. From here on, a twelfth delimiter
-            // is optional: "a:-:...:-:k:-:l" gives 12 tokens, and a further ":-:m" gives 13, with
-            // "l" and then "m".
+            // The first ten tokens are taken unconditionally. From here on, an eleventh delimiter
+            // is optional: "a:-:...:-:k" gives 11 tokens, "a:-:...:-:k:-:l" gives 12, and a
+            // further ":-:m" stays in the twelfth, as "l:-:m".
             origString = origString.Substring(pos + 3);
             pos = origString.IndexOf(splitter);
             if (pos != -1)
@@ -341,8 +340,8 @@ namespace QRCodeGenerator
 
                 // Colour strings are parsed invariantly, so names such as "Black" or hex forms
                 // work. An unparsable value throws and ends up in the catch below.
-                Bc.ForeColor = (Color)oColorConvert.ConvertFromInvariantString(ForegroundColor.ToString());
-                Bc.BackColor = (Color)oColorConvert.ConvertFromInvariantString(BackgroundColor.ToString());
+                Bc.ForeColor = (Color)oColorConvert.ConvertFromInvariantString(ForegroundColor);
+                Bc.BackColor = (Color)oColorConvert.ConvertFromInvariantString(BackgroundColor);
 
                 Bc.DataToEncode = VariableToLookAt;
                 Bc.Resolution = QRCodeBarcode.Resolutions.Custom;
@@ -375,9 +374,9 @@ namespace QRCodeGenerator
                 VariableToLookAt = VariableToLookAt.Replace("<ret>", "~d013");
                 Bc.DataToEncode = VariableToLookAt;
 
-                double DPIvalue = double.Parse(OutputSize);
+                double OutputSizeValue = double.Parse(OutputSize);
                 // The value is scaled by 0.254 to give centimetres. For example, "4" gives 1.016.
-                double CMvalue = DPIvalue * .254;
+                double CMvalue = OutputSizeValue * .254;
                 Bc.XDimensionCM = CMvalue.ToString();
 
                 if (OutputFomat == "JPEG")
@@ -394,7 +393,7 @@ namespace QRCodeGenerator
                     Bc.Dispose();
                 // This writes the real reason to the Windows event log under source "QRCodePlugin"
                 // with event ID 9996. Callers only see the generic message thrown next.
-                System.Diagnostics.EventLog.WriteEntry("QRCodePlugin", e.Message.ToString() , System.Diagnostics.EventLogEntryType.Error, 9996);
+                System.Diagnostics.EventLog.WriteEntry("QRCodePlugin", e.Message, System.Diagnostics.EventLogEntryType.Error, 9996);
                 throw new Exception("QR Code Creation failed");
             }
         }
