@@ -612,7 +612,7 @@ namespace QRCodeGenerator
         private void btn_pick_forgroundColor_Click(object sender, EventArgs e)
         {
             ColorDialog MyDialog = new ColorDialog();
-            int[] new_arry = new int[16];
+            int[] customColors = new int[16];
             // The dialog takes sixteen custom colours as integers; an empty list fills every slot
             // with 0xffffff.
             if (For_cust_col.Text == "")
@@ -620,7 +620,7 @@ namespace QRCodeGenerator
 
                 for (int idx = 0; idx < 16; idx++)
                 {
-                    new_arry[idx] = 0xffffff;
+                    customColors[idx] = 0xffffff;
                 }
 
             }
@@ -630,15 +630,15 @@ namespace QRCodeGenerator
                 {
                     // A stored list must have sixteen lines, one integer each, as written after a
                     // pick; fewer lines or non-numeric text throws here.
-                    string f5 = For_cust_col.Lines[idx].ToString();
+                    string line = For_cust_col.Lines[idx];
 
                     // A stored 0 is shown as 0xffffff rather than as its own value.
-                    if (f5 == "0")
-                    { new_arry[idx] = 0xffffff; }
-                    else { new_arry[idx] = int.Parse(For_cust_col.Lines[idx]); }
+                    if (line == "0")
+                    { customColors[idx] = 0xffffff; }
+                    else { customColors[idx] = int.Parse(For_cust_col.Lines[idx]); }
                 }
             }
-            MyDialog.CustomColors = new_arry;
+            MyDialog.CustomColors = customColors;
             // Enables the user to create custom colors.
             MyDialog.AllowFullOpen = true;
             MyDialog.SolidColorOnly = false;
@@ -648,15 +648,15 @@ namespace QRCodeGenerator
             {
                 // Set the text box to show the user's chosen color.
                 For_cust_col.Clear();
-                int[] new1 = (int[])MyDialog.CustomColors.Clone();
-                string[] f5 = new string[16];
+                int[] pickedColors = MyDialog.CustomColors;
+                string[] lines = new string[16];
                 for (int u = 0; u < 16; u++)
                 {
-                    f5[u] = new1[u].ToString();
+                    lines[u] = pickedColors[u].ToString();
                 }
                 // Storing one custom colour per line is what lets the next open read them back by
                 // line index.
-                For_cust_col.Lines = f5;
+                For_cust_col.Lines = lines;
                 ForegroundColor.BackColor = MyDialog.Color;
                 ForegroundColor.ForeColor = MyDialog.Color;
                 // Set the text box to show the user's chosen color.
@@ -687,29 +687,29 @@ namespace QRCodeGenerator
         private void btn_pick_backgroundColor_Click_1(object sender, EventArgs e)
         {
             ColorDialog MyDialog = new ColorDialog();
-            int[] new_arry = new int[16];
+            int[] customColors = new int[16];
 
             // Same custom colour handling as the foreground picker, kept in Back_cust_col.
             if (Back_cust_col.Text == "")
             {
                 for (int idx = 0; idx < 16; idx++)
                 {
-                    new_arry[idx] = 0xffffff;
+                    customColors[idx] = 0xffffff;
                 }
             }
             if (Back_cust_col.Text != "")
             {
                 for (int idx = 0; idx < 16; idx++)
                 {
-                    string f5 = Back_cust_col.Lines[idx].ToString();
+                    string line = Back_cust_col.Lines[idx];
 
-                    if (f5 == "0")
-                    { new_arry[idx] = 0xffffff; }
-                    else { new_arry[idx] = int.Parse(Back_cust_col.Lines[idx]); }
+                    if (line == "0")
+                    { customColors[idx] = 0xffffff; }
+                    else { customColors[idx] = int.Parse(Back_cust_col.Lines[idx]); }
                 }
 
             }
-            MyDialog.CustomColors = new_arry;
+            MyDialog.CustomColors = customColors;
             // Enables the user to create custom colors.
             MyDialog.AllowFullOpen = true;
             MyDialog.SolidColorOnly = false;
@@ -719,13 +719,13 @@ namespace QRCodeGenerator
             {
                 // Set the text box to show the user's chosen color.
                 Back_cust_col.Clear();
-                int[] new1 = (int[])MyDialog.CustomColors.Clone();
-                string[] f5 = new string[16];
+                int[] pickedColors = MyDialog.CustomColors;
+                string[] lines = new string[16];
                 for (int u = 0; u < 16; u++)
                 {
-                    f5[u] = new1[u].ToString();
+                    lines[u] = pickedColors[u].ToString();
                 }
-                Back_cust_col.Lines = f5;
+                Back_cust_col.Lines = lines;
                 BackgroundColor.BackColor = MyDialog.Color;
                 BackgroundColor.ForeColor = MyDialog.Color;
 
